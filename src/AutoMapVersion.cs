@@ -112,19 +112,21 @@ public class AutoMapVersion : MonoBehaviour, IPointerClickHandler
                     for (int i = 0; i < files.Length; i++) 
                     {
                         // A file survives when its folder name is a loaded version or it is
-                        // version.json; the folder name is taken after the last backslash, so a
-                        // path using forward slashes yields the whole path and never matches.
-                        if (!cvAutoTrack.Instance.loadedVersion.Contains(files[i].DirectoryName.Split('\\').Last())&&files[i].Name!="version.json")
+                        // version.json; the folder name is the name of the file's own folder.
+                        if (!cvAutoTrack.Instance.loadedVersion.Contains(files[i].Directory.Name)&&files[i].Name!="version.json")
                         {
                             File.Delete(files[i].FullName);
                         }
                     }
                     Start();
                     
-                    GameObject tipsgo = Instantiate(JResource.LoadRes<GameObject>("Tips.prefab"));
-                    TipsController tipsController = tipsgo.GetComponent<TipsController>();
-                    tipsController.SetText(CommonTools.SetTranslation("清理完毕！"));
-                    tipsController.SetSort(10000);
+                    // Its own block, as the names are taken in the block above.
+                    {
+                        GameObject tipsgo = Instantiate(JResource.LoadRes<GameObject>("Tips.prefab"));
+                        TipsController tipsController = tipsgo.GetComponent<TipsController>();
+                        tipsController.SetText(CommonTools.SetTranslation("清理完毕！"));
+                        tipsController.SetSort(10000);
+                    }
                     
                 }
                 catch
@@ -232,18 +234,18 @@ public class AutoMapVersion : MonoBehaviour, IPointerClickHandler
                     FileInfo[] files = folder.GetFiles("CVAUTOTRACK.dll", SearchOption.AllDirectories);
                     for (int i = 0; i < files.Length; i++)
                     {
-                        if (!stringlist.Contains(files[i].DirectoryName.Split('\\').Last()))
+                        if (!stringlist.Contains(files[i].Directory.Name))
                         {
                             // Downloaded versions missing from the catalogue are appended after
                             // it, marked as present; versionList keeps the bare name so switching
                             // passes a clean version.
-                            dropdown.options.Add(new Dropdown.OptionData(files[i].DirectoryName.Split('\\').Last()+" "+CommonTools.SetTranslation("（✓）")));
-                            versionList.Add(files[i].DirectoryName.Split('\\').Last());
+                            dropdown.options.Add(new Dropdown.OptionData(files[i].Directory.Name+" "+CommonTools.SetTranslation("（✓）")));
+                            versionList.Add(files[i].Directory.Name);
 
                             if (versionList.Last()==cvAutoTrack.Instance.localVersion)
                             {
                                 dropdown.SetValueWithoutNotify(dropdown.options.Count-1);
-                                dropdown.captionText.text = files[i].DirectoryName.Split('\\').Last();
+                                dropdown.captionText.text = files[i].Directory.Name;
                             }
                         }
                         else
@@ -251,7 +253,7 @@ public class AutoMapVersion : MonoBehaviour, IPointerClickHandler
                             // Catalogue versions occupy the first options in catalogue order, so
                             // the index in stringlist is also the option index; only the label
                             // gains the downloaded mark.
-                            dropdown.options[stringlist.IndexOf(files[i].DirectoryName.Split('\\').Last())].text = files[i].DirectoryName.Split('\\').Last()+" "+CommonTools.SetTranslation("（✓）");
+                            dropdown.options[stringlist.IndexOf(files[i].Directory.Name)].text = files[i].Directory.Name+" "+CommonTools.SetTranslation("（✓）");
                         }
                     }
                 }

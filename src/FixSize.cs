@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps a marker's size on screen: its scale follows the camera's size.
+/// </summary>
+public class FixSize : MonoBehaviour
+{
+    public float sizeDelta = 1;
+    public float baseSize = 1024;
+
+    void LateUpdate()
+    {
+        Camera cam = Camera.main;
+        if (cam != null)
+        {
+            transform.localScale = Vector3.one * (sizeDelta * cam.orthographicSize / baseSize);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A marker's data coordinates.
+/// </summary>
+public class POI
+{
+    public float[] xy;
+}

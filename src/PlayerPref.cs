@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using Newtonsoft.Json;
+using UnityEngine;
+
+/// <summary>
+/// Saved settings, kept in one JSON file under persistentDataPath and read on first use.
+/// </summary>
+public static class PlayerPref
+{
+    /// <summary>
+    /// Raised once per scene start, after every Awake, when the saved settings can be read.
+    /// </summary>
+    public static Action loadSaveComplate;
+
+    static Dictionary<string, string> values;
+    static string loadedPath;
+
+    static string FilePath
+    {
+        get { return Path.Combine(Application.persistentDataPath, "PlayerPref.json"); }
+    }
+
+    static Dictionary<string, string> Values
+    {
+        get
+        {
+            // Read again when persistentDataPath points at another folder.
+            if (values == null || loadedPath != FilePath)
+            {
+                loadedPath = FilePath;
+                values = File.Exists(loadedPath)
+                    ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(loadedPath))
+                    : new Dictionary<string, string>();
+            }
+            return values;
+        }
+    }
+
+    public static bool HasKey(string key)
+    {
+        return Values.ContainsKey(key);
+    }
+
+    public static bool GetBool(string key, bool defaultValue = false)
+    {
+        return HasKey(key) ? bool.Parse(Values[key]) : defaultValue;
+    }
+
+    public static void SetBool(string key, bool value)
+    {
+        SetString(key, value.ToString());
+    }
+
+    public static string GetString(string key)
+    {
+        return HasKey(key) ? Values[key] : "";
+    }
+
+    public static void SetString(string key, string value)
+    {
+        Values[key] = value;
+        Save();
+    }
+
+    public static float GetFloat(string key)
+    {
+        return HasKey(key) ? float.Parse(Values[key], CultureInfo.InvariantCulture) : 0;
+    }
+
+    public static void Save()
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+        File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
+    }
+}
