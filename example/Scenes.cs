@@ -156,7 +156,7 @@ public static class Scenes
     {
         ButtonTrigger trigger = go.AddComponent<ButtonTrigger>();
         trigger.isOn = isOn;
-        trigger.text = Label(go.name + "State", go.transform, CommonTools.SetTranslation(isOn ? "开" : "关"));
+        trigger.text = Translated(go.name + "State", go.transform, isOn ? "开" : "关");
         return trigger;
     }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// The on/off look of a switch's button.
@@ -7,11 +6,11 @@ using UnityEngine.UI;
 public class ButtonTrigger : MonoBehaviour
 {
     public bool isOn = true;
-    public Text text;
+    public TranslationText text;
 
     public void Change()
     {
         isOn = !isOn;
-        text.text = CommonTools.SetTranslation(isOn ? "开" : "关");
+        text.ReSetText(isOn ? "开" : "关");
     }
 }

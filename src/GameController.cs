@@ -87,7 +87,7 @@ public class GameController : MonoBehaviour
             GameObject go = new GameObject(item.name);
             go.SetActive(false);
             go.transform.SetParent(isBx ? bxContent : itemContent);
-            go.AddComponent<Text>();
+            go.AddComponent<Text>().text = item.name;
             ItemSelect select = go.AddComponent<ItemSelect>();
             select.item = item;
             select.itemArea = mono.area_areaId.First(p => p.Value == areaId).Key;

@@ -25,13 +25,6 @@ public class ItemSelect : MonoBehaviour, IPointerClickHandler
     public Dictionary<int, GameObject> POIs = new Dictionary<int, GameObject>();
     public GameObject cancel;
 
-    void Start()
-    {
-        MonoController mono = MonoController.Instance;
-        total = mono.itemId_poiIds[item.id].Sum(poiId => Count(mono.id_poi[poiId]));
-        ReSetIndexText();
-    }
-
     public void OnPointerClick(PointerEventData eventData)
     {
         Click();
@@ -110,6 +103,8 @@ public class ItemSelect : MonoBehaviour, IPointerClickHandler
             poi.CheckQDState();
             POIs[poiId] = go;
         }
+        // Ticks that CheckSelect found expired are dropped from the save too.
+        game.SaveJson();
         ReSetIndexText();
 
         cancel = new GameObject("Cancel_" + showName);
@@ -167,7 +162,8 @@ public class ItemSelect : MonoBehaviour, IPointerClickHandler
         }
         POIPoolManager.Instance.ReleasePOIs(ref POIs, item.id);
         currentIndex = 0;
-        ReSetIndexText();
+        // The button shows its name again until it is selected.
+        GetComponent<Text>().text = showName;
         DestroyImmediate(cancel);
     }
 }

@@ -15,6 +15,11 @@ public static class PlayerPref
     /// </summary>
     public static Action loadSaveComplate;
 
+    /// <summary>
+    /// Settings read before any is saved: the markers' opacity out of 20, above ground while in
+    /// underground mode and underground while in ground mode.
+    /// </summary>
+    static readonly Dictionary<string, string> defaults = new Dictionary<string, string> { ["AboveMarkerOpacity"] = "6", ["UnderMarkerOpacity"] = "10" };
     static Dictionary<string, string> values;
     static string loadedPath;
 
@@ -67,7 +72,8 @@ public static class PlayerPref
 
     public static float GetFloat(string key)
     {
-        return HasKey(key) ? float.Parse(Values[key], CultureInfo.InvariantCulture) : 0;
+        string value = HasKey(key) ? Values[key] : defaults.GetValueOrDefault(key, "0");
+        return float.Parse(value, CultureInfo.InvariantCulture);
     }
 
     public static void Save()

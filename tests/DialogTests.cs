@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class DialogTests : ClientTest
+{
+    static bool CameraOn => Find<cameraController>("Main Camera").canDo;
+
+    static string Label(string name) => Find<Text>(name).text;
+
+    [Fact]
+    public void AutoRefreshDialogBlocksCameraAndConfirms()
+    {
+        StartClient();
+        Run("click AutoRefreshButton");
+        DoubleTipsController dialog = Find<DoubleTipsController>("DoubleTips(Clone)");
+        bool cancelled = false;
+        dialog.CancelCallback = () => cancelled = true;
+        Assert.Equal(1f, dialog.canvasGroup.alpha);
+        Assert.False(CameraOn);
+        Run("click ConfirmButton");
+        Assert.False(Find<ButtonSwitch>("AutoRefreshButton").isOpen);
+        Assert.False(cancelled);
+        Assert.Null(Host.Find("DoubleTips(Clone)"));
+        Assert.True(CameraOn);
+    }
+
+    [Theory]
+    [InlineData("click ConfirmButton", false, "cancel", false)]
+    [InlineData("click CancelButton", true, "cancel", true)]
+    [InlineData("key Escape", true, "cancel", true)]
+    [InlineData("key Return", true, "cancel", true)]
+    [InlineData("key Space", true, "", false)]
+    public void ClosingRunsOneCallback(string command, bool withCallback, string ran, bool closeSound)
+    {
+        StartClient();
+        string log = "";
+        DoubleTipsController dialog = DoubleTipsController.newInstance("确认", "是", "否");
+        dialog.callback = withCallback ? () => log += "confirm" : null;
+        dialog.CancelCallback = () => log += "cancel";
+        PlayerLoop.RunFrame();
+        Assert.InRange(dialog.canvasGroup.alpha, 0.01f, 0.99f);
+        Run("");
+        Assert.Equal("是", Label("ConfirmText"));
+        Assert.Equal("否", Label("CancelText"));
+        var console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        Run(command);
+        Console.SetOut(console);
+        Assert.Equal(ran, log);
+        Assert.Equal(closeSound, output.ToString().Contains("popup_close"));
+        Assert.Equal(ran == "", Host.Find("DoubleTips(Clone)") != null);
+        Assert.Equal(ran != "", CameraOn);
+    }
+
+    [Fact]
+    public void OnlyTopDialogTakesKeys()
+    {
+        StartClient();
+        string log = "";
+        DoubleTipsController.newInstance("一").CancelCallback = () => log += "1";
+        DoubleTipsController.newInstance("二").CancelCallback = () => log += "2";
+        Run("", "key Escape");
+        Assert.Equal("2", log);
+        Assert.False(CameraOn);
+        Run("key Escape");
+        Assert.Equal("21", log);
+        Assert.True(CameraOn);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void TipReturnRunsCallback(bool withCallback)
+    {
+        StartClient();
+        var prefab = JEngine.Core.JResource.LoadRes<GameObject>("Tips.prefab");
+        TipsController tips = GameObject.Instantiate(prefab).GetComponent<TipsController>();
+        tips.SetText("出错了");
+        tips.SetSort(10000);
+        tips.SetReturnText("重试");
+        int runs = 0;
+        tips.callback = withCallback ? () => runs++ : null;
+        Assert.Equal("出错了", Label("TipsText"));
+        Assert.Equal(10000, tips.canvas.sortingOrder);
+        Assert.Equal("重试", Label("TipsReturnText"));
+        Run("click TipsReturn");
+        Assert.Equal(withCallback ? 1 : 0, runs);
+        Assert.Null(Host.Find("Tips(Clone)"));
+    }
+
+    [Fact]
+    public void LanguageSwitchTranslatesTexts()
+    {
+        StartClient();
+        Directory.CreateDirectory(dataPath + "/DLL/7.1.0");
+        File.WriteAllText(dataPath + "/DLL/7.1.0/CVAUTOTRACK.dll", "");
+        int raised = 0;
+        LanguageManager.Ins.ReSetLanguage += () => raised++;
+        Run("choose LanguageDropdown 1");
+        Assert.Equal(1, raised);
+        Assert.Equal("Show markers", Label("POIVisibleLabel"));
+        Assert.Equal("On", Label("SoundButtonState"));
+        Assert.Equal("7.1.0 (downloaded)", Find<Dropdown>("VersionDropdown").options[0].text);
+        Assert.Equal("The latest version is 8, please update", CommonTools.SetTranslation("最新版本为{0},建议更新", 8));
+        Assert.Equal("无译文 3", CommonTools.SetTranslation("无译文 {0}", 3));
+        Run("click AutoRefreshButton");
+        Assert.Equal("Confirm", Label("ConfirmText"));
+        Run("choose LanguageDropdown 0");
+        Assert.Equal(2, raised);
+        Assert.Equal("显示标记", Label("POIVisibleLabel"));
+        Assert.Equal("确认", Label("ConfirmText"));
+    }
+}
