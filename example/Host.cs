@@ -39,25 +39,26 @@ public static class Host
     public static bool Execute(string line)
     {
         string[] words = line.Trim().Split(' ');
-        string name = words.Length > 1 ? string.Join(" ", words.Skip(1)) : "";
-        if (words[0] != "quit" && words[0] != "key" && words[0] != "wait" && words[0] != "" && Find(words[0] == "choose" ? string.Join(" ", words.Skip(1).Take(words.Length - 2)) : name) == null)
+        string command = words[0];
+        string name = string.Join(" ", words.Skip(1).Take(command == "choose" ? words.Length - 2 : words.Length));
+        GameObject go = Find(name);
+        if (go == null && new[] { "click", "choose", "options", "inspect" }.Contains(command))
         {
             Console.WriteLine("[host] no active object named " + name);
             return true;
         }
-        switch (words[0])
+        switch (command)
         {
             case "quit":
                 return false;
             case "click":
-                Click(Find(name));
+                Click(go);
                 break;
             case "choose":
-                name = string.Join(" ", words.Skip(1).Take(words.Length - 2));
-                Find(name).GetComponent<Dropdown>().value = int.Parse(words.Last());
+                go.GetComponent<Dropdown>().value = int.Parse(words.Last());
                 break;
             case "options":
-                Dropdown dropdown = Find(name).GetComponent<Dropdown>();
+                Dropdown dropdown = go.GetComponent<Dropdown>();
                 for (int i = 0; i < dropdown.options.Count; i++)
                 {
                     Console.WriteLine("[option] " + i + (i == dropdown.value ? " * " : "   ") + dropdown.options[i].text);
@@ -73,12 +74,12 @@ public static class Host
                 }
                 break;
             case "inspect":
-                Inspect(Find(name));
+                Inspect(go);
                 break;
             case "":
                 break;
             default:
-                Console.WriteLine("unknown command: " + words[0]);
+                Console.WriteLine("[host] unknown command: " + command);
                 break;
         }
         PlayerLoop.RunFrame();

@@ -68,7 +68,7 @@ public class ItemSelect : MonoBehaviour, IPointerClickHandler
         GameController game = GameController.Instance;
         (isBx ? game.bxSelectSelected : game.itemSelectSelected)[item.id] = this;
         currentIndex = 0;
-        total = 0;
+        total = mono.itemId_poiIds[item.id].Sum(poiId => Count(mono.id_poi[poiId]));
         foreach (int poiId in mono.itemId_poiIds[item.id])
         {
             JObject json = mono.id_poi[poiId];
@@ -92,7 +92,6 @@ public class ItemSelect : MonoBehaviour, IPointerClickHandler
             poi.itemId_count[item.id] = count;
             poi.spriteNormal[item.id] = spriteNormal;
             poi.spriteSelected[item.id] = spriteSelected;
-            total += count;
             // A ticked marker counts here; CheckSelect takes it back if its tick has expired.
             if (game.itemSelected.Contains(poiId.ToString()))
             {

@@ -36,6 +36,23 @@ public abstract class ClientTest : IDisposable
         Assert.Empty(PlayerLoop.errors);
     }
 
+    /// <summary>What the commands print (texts and sounds).</summary>
+    protected static string Output(params string[] commands)
+    {
+        StringWriter output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            Run(commands);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
     protected static T Find<T>(string name)
     {
         return Host.Find(name).GetComponent<T>();

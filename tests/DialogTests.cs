@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,13 +44,9 @@ public class DialogTests : ClientTest
         Run("");
         Assert.Equal("是", Label("ConfirmText"));
         Assert.Equal("否", Label("CancelText"));
-        var console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        Run(command);
-        Console.SetOut(console);
+        string output = Output(command);
         Assert.Equal(ran, log);
-        Assert.Equal(closeSound, output.ToString().Contains("popup_close"));
+        Assert.Equal(closeSound, output.Contains("popup_close"));
         Assert.Equal(ran == "", Host.Find("DoubleTips(Clone)") != null);
         Assert.Equal(ran != "", CameraOn);
     }

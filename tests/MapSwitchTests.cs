@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -31,22 +29,6 @@ public class MapSwitchTests : ClientTest
         Assert.False(JumpScene.Instance.cover.activeSelf);
         Assert.False(ClickPOI.Instance.popup.activeSelf);
         Assert.Equal(new Vector3(500, -500, -10), Camera.main.transform.position);
-    }
-
-    static string Output(string command)
-    {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            Run(command);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return output.ToString();
     }
 
     // Slow path, and the fast path falling back to it when the saved selectors are missing.

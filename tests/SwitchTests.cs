@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,23 +6,6 @@ public class SwitchTests : ClientTest
     static float Alpha(string marker)
     {
         return Find<POIObj>(marker).Outline.color.a;
-    }
-
-    /// <summary>What the commands print (texts and sounds).</summary>
-    static string Output(params string[] commands)
-    {
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
-        {
-            Run(commands);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return output.ToString();
     }
 
     [Fact]
