@@ -257,6 +257,7 @@ public static class Scenes
         GameObject tick = Make("TickButton", clickPOI.popup.transform);
         Click(tick, popup.Tick);
         popup.buttonText = Translated("TickText", tick.transform, "完成");
+        popup.coolDownText = Label("CoolDownText", clickPOI.popup.transform, "");
         Click(Make("PopupClose", clickPOI.popup.transform), clickPOI.Click);
         clickPOI.popup.SetActive(false);
         roots.Add(click);

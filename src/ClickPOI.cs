@@ -36,6 +36,7 @@ public class ClickPOI : MonoBehaviour
             SetClicked(false);
             clicked = null;
         }
+        popup.GetComponent<PopupShowHide>().Close();
         popup.SetActive(false);
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -68,7 +69,8 @@ public class GameController : MonoBehaviour
 
     /// <summary>
     /// Makes one ItemSelect for each item of item.json that has none yet (items of an unknown area
-    /// are left out), then lists the chosen tabs again.
+    /// are left out), shows the selected items again from the loaded data (an item it no longer has
+    /// is only deselected), then lists the chosen tabs again.
     /// </summary>
     void LoadItems()
     {
@@ -98,8 +100,29 @@ public class GameController : MonoBehaviour
             select.spriteSelected = new Sprite { name = item.iconTag + "_selected" };
             itemSelectObj.Add(item.id, select);
         }
+        List<ItemSelect> selected = itemSelectSelected.Values.Concat(bxSelectSelected.Values).ToList();
+        foreach (ItemSelect select in selected)
+        {
+            select.ClickAudio = false;
+            select.Click();
+        }
+        StartCoroutine(SelectAgain(selected.Where(s => mono.id_item.ContainsKey(s.item.id)).ToList()));
         TypeChoose.Instance.ReClicked();
         BXSwitch.Instance.ReClick();
+    }
+
+    /// <summary>
+    /// Selects the items again, without the click sound, in the next frame: the markers handed back
+    /// are parked at the end of this one.
+    /// </summary>
+    IEnumerator SelectAgain(List<ItemSelect> selects)
+    {
+        yield return null;
+        foreach (ItemSelect select in selects)
+        {
+            select.ClickAudio = false;
+            select.Click();
+        }
     }
 
     /// <summary>

@@ -66,6 +66,7 @@ public class ItemSelect : MonoBehaviour, IPointerClickHandler
     {
         MonoController mono = MonoController.Instance;
         GameController game = GameController.Instance;
+        GitFunction.Instance.GetCurrentTime(res => { });
         (isBx ? game.bxSelectSelected : game.itemSelectSelected)[item.id] = this;
         currentIndex = 0;
         total = mono.itemId_poiIds[item.id].Sum(poiId => Count(mono.id_poi[poiId]));
@@ -78,14 +79,10 @@ public class ItemSelect : MonoBehaviour, IPointerClickHandler
             {
                 go.transform.SetParent(game.poiContent);
             }
-            if (!isCache)
+            // A parked marker is filled again too, as an update may have changed its data.
+            if (!isCache || showNum == 1)
             {
                 Fill(poi, poiId, json);
-            }
-            else if (showNum == 1)
-            {
-                // A parked marker is placed again.
-                poi.Init();
             }
             int count = Count(json);
             (isBx ? poi.itemId_bxSelect : poi.itemId_itemSelect)[item.id] = this;
@@ -123,7 +120,7 @@ public class ItemSelect : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Fills a new marker from its JSON.
+    /// Fills a marker from its JSON.
     /// </summary>
     void Fill(POIObj poi, int poiId, JObject json)
     {

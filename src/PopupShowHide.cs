@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,13 +11,38 @@ public class PopupShowHide : MonoBehaviour
     public POIObj pOIObj;
     public Text title;
     public TranslationText buttonText;
+    public Text coolDownText;
     public bool buttonSelected;
 
+    /// <summary>
+    /// Shows the marker and follows its timer until the popup closes or shows another.
+    /// </summary>
     public void Show(POIObj poiObj)
     {
         pOIObj = poiObj;
         title.text = string.Join(",", poiObj.itemId_itemSelect.Values.Concat(poiObj.itemId_bxSelect.Values).Select(s => s.showName).Distinct()) + " " + poiObj.UID;
-        buttonSelected = !poiObj.isSelected;
+        poiObj.coolDownAction += CoolDown;
+        CoolDown(poiObj.coolDown);
+    }
+
+    public void Close()
+    {
+        if (pOIObj != null)
+        {
+            pOIObj.coolDownAction -= CoolDown;
+        }
+    }
+
+    /// <summary>
+    /// The shown marker's timer: the time left while it is ticked (-1: none running), and the tick
+    /// button's label in step with its tick.
+    /// </summary>
+    void CoolDown(float coolDown)
+    {
+        TimeSpan left = pOIObj.coolDownTimeSpan > TimeSpan.Zero ? pOIObj.coolDownTimeSpan : TimeSpan.Zero;
+        coolDownText.text = CommonTools.SetTranslation("距离刷新 {0}:{1:mm\\:ss}", (int)left.TotalHours, left);
+        coolDownText.gameObject.SetActive(coolDown >= 0 && pOIObj.isSelected);
+        buttonSelected = !pOIObj.isSelected;
         ButtonSelectOnlySwitch();
     }
 

@@ -26,6 +26,21 @@ public class DownloadTests : ClientTest
         Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 }, mono.id_item.Keys);
         Assert.Equal(new[] { 1, 2 }, mono.itemId_poiIds[1]);
         Assert.Equal("uid-statue-1", mono.GetUID(1));
+
+        // An update moves marker 3 and gives it a UID: the shown marker follows at once.
+        string moved = Path.Combine(served, "moved");
+        Directory.CreateDirectory(moved);
+        foreach (string file in Directory.GetFiles(Path.Combine(served, "POI_JSON_API")))
+        {
+            File.WriteAllText(Path.Combine(moved, Path.GetFileName(file)), File.ReadAllText(file).Replace("[455,-2230]", "[600,-2000]").Replace("\"3\":\"\"", "\"3\":\"uid-flower-3\""));
+        }
+        Run("click Type_TC", "click 风车菊", "click POI_3", "click TickButton");
+        DownloadJson.Instance.url = "http://download.api.trackmaps.example/moved/";
+        Assert.DoesNotContain("[sound] click", Output("click UpdateButton"));
+        POIObj poi = Find<POIObj>("POI_3");
+        Assert.Equal(new Vector3(72, -190, 0), poi.transform.position);
+        Assert.Equal("uid-flower-3", poi.UID);
+        Assert.Equal("3/10", Find<Text>("风车菊").text);
     }
 
     [Theory]

@@ -87,18 +87,31 @@ public class TickTests : ClientTest
         StartClient();
         Run("click Type_TC", "click 风车菊", "click POI_8", "click TickButton");
         ButtonSwitch refresh = Find<ButtonSwitch>("AutoRefreshButton");
+        Assert.Equal("距离刷新 1:00:00", Find<Text>("CoolDownText").text);
 
         Run("click AutoRefreshButton", "click ConfirmButton");
         Assert.False(refresh.isOpen);
         Assert.Contains("\"AutoRefresh\":\"False\"", File.ReadAllText(Path.Combine(dataPath, "PlayerPref.json")));
         Assert.Contains("\"8\"", Saved());
 
-        GameController.Instance.itemTime["8"] = DateTime.Now.AddHours(-2).ToString("yyyy-MM-dd HH:mm:ss");
+        string twoHoursAgo = DateTime.Now.AddHours(-2).ToString("yyyy-MM-dd HH:mm:ss");
+        GameController.Instance.itemTime["8"] = twoHoursAgo;
         Run("click AutoRefreshButton", "click ConfirmButton");
         Assert.True(refresh.isOpen);
         Assert.Contains("\"AutoRefresh\":\"True\"", File.ReadAllText(Path.Combine(dataPath, "PlayerPref.json")));
         Assert.False(Find<POIObj>("POI_8").isSelected);
         Assert.DoesNotContain("\"8\"", Saved());
         Assert.Equal(0, Find<ItemSelect>("风车菊").currentIndex);
+        Assert.Equal("完成", Find<Text>("TickText").text);
+        Assert.Null(Host.Find("CoolDownText"));
+
+        // Selecting the item again checks the ticks on the current time, not the one fetched last.
+        Run("click TickButton", "click PopupClose");
+        Assert.Null(Find<POIObj>("POI_8").coolDownAction);
+        GameController.Instance.itemTime["8"] = twoHoursAgo;
+        PlayerPref.SetString("CurrentTime", twoHoursAgo);
+        Run("click 风车菊", "click 风车菊");
+        Assert.False(Find<POIObj>("POI_8").isSelected);
+        Assert.Equal("0/10", Find<Text>("风车菊").text);
     }
 }
