@@ -147,7 +147,13 @@ public static class Scenes
         InitDownLoad init = canvas.AddComponent<InitDownLoad>();
         init.slider = Make("LoadingSlider", canvas.transform, typeof(Slider)).GetComponent<Slider>();
         init.text = Translated("LoadingText", canvas.transform, "正在加载");
+        GameObject language = Root("LanguageManager");
+        LanguageManager languageManager = language.AddComponent<LanguageManager>();
+        languageManager.dropdown = Make("LanguageDropdown", language.transform, typeof(Dropdown)).GetComponent<Dropdown>();
+        languageManager.dropdown.captionText = Label("LanguageCaption", languageManager.dropdown.transform, "");
+        languageManager.dropdown.onValueChanged.AddListener(languageManager.SwitchLanguage);
         managers.SetActive(true);
+        language.SetActive(true);
         canvas.SetActive(true);
     }
 
@@ -172,18 +178,6 @@ public static class Scenes
     static void BuildMain()
     {
         List<GameObject> roots = new List<GameObject>();
-
-        GameObject language = Root("LanguageManager");
-        LanguageManager languageManager = language.AddComponent<LanguageManager>();
-        languageManager.languages = new List<Language>
-        {
-            new Language { langName = "简体中文", langCode = "zh-CN" },
-            new Language { langName = "English", langCode = "en" },
-        };
-        languageManager.dropdown = Make("LanguageDropdown", language.transform, typeof(Dropdown)).GetComponent<Dropdown>();
-        languageManager.dropdown.captionText = Label("LanguageCaption", languageManager.dropdown.transform, "");
-        languageManager.dropdown.onValueChanged.AddListener(languageManager.SwitchLanguage);
-        roots.Add(language);
 
         GameObject cameraObject = Root("Main Camera", typeof(Camera), typeof(cameraController));
         cameraObject.transform.position = new Vector3(0, 0, -10);

@@ -26,7 +26,22 @@ public class DownloadJson : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
+    /// <summary>
+    /// The first download waits for the chosen language, so that its progress text is in it.
+    /// </summary>
     public void StartDownload()
+    {
+        if (loaded)
+        {
+            Download();
+        }
+        else
+        {
+            LanguageManager.Ins.LoadLanguages(Download);
+        }
+    }
+
+    void Download()
     {
         MyUnityWebRequest.Instance.Get(url + "files.json", res =>
         {

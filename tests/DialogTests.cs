@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -95,6 +97,7 @@ public class DialogTests : ClientTest
         File.WriteAllText(dataPath + "/DLL/7.1.0/CVAUTOTRACK.dll", "");
         int raised = 0;
         LanguageManager.Ins.ReSetLanguage += () => raised++;
+        Assert.Equal(JArray.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "ServerData", "Language", "list.json"))).Select(l => (string)l["langName"]), Find<Dropdown>("LanguageDropdown").options.Select(o => o.text));
         Run("choose LanguageDropdown 1");
         Assert.Equal(1, raised);
         Assert.Equal("Show markers", Label("POIVisibleLabel"));
@@ -102,10 +105,16 @@ public class DialogTests : ClientTest
         Assert.Equal("7.1.0 (downloaded)", Find<Dropdown>("VersionDropdown").options[0].text);
         Assert.Equal("The latest version is 8, please update", CommonTools.SetTranslation("最新版本为{0},建议更新", 8));
         Assert.Equal("无译文 3", CommonTools.SetTranslation("无译文 {0}", 3));
+
+        // The choice is kept: the next start is in English from the loading screen on.
+        StartClient();
+        Assert.Equal("Beta1.0.0 Downloading data 8/8", DownloadJson.Instance.text.source);
+        Assert.Equal("Show markers", Label("POIVisibleLabel"));
+        Assert.Equal("English", Label("LanguageCaption"));
+        Assert.Equal("7.1.0 (downloaded)", Find<Dropdown>("VersionDropdown").options[0].text);
         Run("click AutoRefreshButton");
         Assert.Equal("Confirm", Label("ConfirmText"));
         Run("choose LanguageDropdown 0");
-        Assert.Equal(2, raised);
         Assert.Equal("显示标记", Label("POIVisibleLabel"));
         Assert.Equal("确认", Label("ConfirmText"));
     }
