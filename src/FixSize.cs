@@ -10,10 +10,6 @@ public class FixSize : MonoBehaviour
 
     void LateUpdate()
     {
-        Camera cam = Camera.main;
-        if (cam != null)
-        {
-            transform.localScale = Vector3.one * (sizeDelta * cam.orthographicSize / baseSize);
-        }
+        transform.localScale = Vector3.one * (sizeDelta * Camera.main.orthographicSize / baseSize);
     }
 }

@@ -21,7 +21,7 @@ public class PopTipsManager : MonoBehaviour
     /// </summary>
     public void Cancle()
     {
-        if (PopupList.Count == 0 && Camera.main != null)
+        if (PopupList.Count == 0)
         {
             Camera.main.GetComponent<cameraController>().SetCanDo1(true);
         }

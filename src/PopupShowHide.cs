@@ -39,9 +39,13 @@ public class PopupShowHide : MonoBehaviour
     /// </summary>
     void CoolDown(float coolDown)
     {
-        TimeSpan left = pOIObj.coolDownTimeSpan > TimeSpan.Zero ? pOIObj.coolDownTimeSpan : TimeSpan.Zero;
-        coolDownText.text = CommonTools.SetTranslation("距离刷新 {0}:{1:mm\\:ss}", (int)left.TotalHours, left);
-        coolDownText.gameObject.SetActive(coolDown >= 0 && pOIObj.isSelected);
+        bool running = coolDown >= 0 && pOIObj.isSelected;
+        coolDownText.gameObject.SetActive(running);
+        if (running)
+        {
+            TimeSpan left = pOIObj.coolDownTimeSpan > TimeSpan.Zero ? pOIObj.coolDownTimeSpan : TimeSpan.Zero;
+            coolDownText.text = CommonTools.SetTranslation("距离刷新 {0}:{1:mm\\:ss}", (int)left.TotalHours, left);
+        }
         buttonSelected = !pOIObj.isSelected;
         ButtonSelectOnlySwitch();
     }

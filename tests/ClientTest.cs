@@ -61,5 +61,6 @@ public abstract class ClientTest : IDisposable
     public void Dispose()
     {
         PlayerLoop.Reset();
+        Directory.Delete(dataPath, true);
     }
 }

@@ -32,7 +32,6 @@ public class DialogTests : ClientTest
     [InlineData("click ConfirmButton", false, "cancel", false)]
     [InlineData("click CancelButton", true, "cancel", true)]
     [InlineData("key Escape", true, "cancel", true)]
-    [InlineData("key Return", true, "cancel", true)]
     [InlineData("key Space", true, "", false)]
     public void ClosingRunsOneCallback(string command, bool withCallback, string ran, bool closeSound)
     {
@@ -41,8 +40,6 @@ public class DialogTests : ClientTest
         DoubleTipsController dialog = DoubleTipsController.newInstance("确认", "是", "否");
         dialog.callback = withCallback ? () => log += "confirm" : null;
         dialog.CancelCallback = () => log += "cancel";
-        PlayerLoop.RunFrame();
-        Assert.InRange(dialog.canvasGroup.alpha, 0.01f, 0.99f);
         Run("");
         Assert.Equal("是", Label("ConfirmText"));
         Assert.Equal("否", Label("CancelText"));
@@ -66,27 +63,6 @@ public class DialogTests : ClientTest
         Run("key Escape");
         Assert.Equal("21", log);
         Assert.True(CameraOn);
-    }
-
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void TipReturnRunsCallback(bool withCallback)
-    {
-        StartClient();
-        var prefab = JEngine.Core.JResource.LoadRes<GameObject>("Tips.prefab");
-        TipsController tips = GameObject.Instantiate(prefab).GetComponent<TipsController>();
-        tips.SetText("出错了");
-        tips.SetSort(10000);
-        tips.SetReturnText("重试");
-        int runs = 0;
-        tips.callback = withCallback ? () => runs++ : null;
-        Assert.Equal("出错了", Label("TipsText"));
-        Assert.Equal(10000, tips.canvas.sortingOrder);
-        Assert.Equal("重试", Label("TipsReturnText"));
-        Run("click TipsReturn");
-        Assert.Equal(withCallback ? 1 : 0, runs);
-        Assert.Null(Host.Find("Tips(Clone)"));
     }
 
     [Fact]

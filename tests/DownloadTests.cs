@@ -26,6 +26,10 @@ public class DownloadTests : ClientTest
         Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 }, mono.id_item.Keys);
         Assert.Equal(new[] { 1, 2 }, mono.itemId_poiIds[1]);
         Assert.Equal("uid-statue-1", mono.GetUID(1));
+        Assert.Equal("3", mono.GetUID(3));
+        Assert.Equal(2, mono.GetID("uid-statue-2"));
+        Assert.Equal(5, mono.GetID("5"));
+        Assert.Equal(-1, mono.GetID("uid-bad"));
 
         // An update moves marker 3 and gives it a UID: the shown marker follows at once.
         string moved = Path.Combine(served, "moved");

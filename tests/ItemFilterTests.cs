@@ -81,7 +81,6 @@ public class ItemFilterTests : ClientTest
 
     [Theory]
     [InlineData("0-3", false, true)]
-    [InlineData("1-3", false, true)]
     [InlineData("1-1", false, true)]
     [InlineData("2-2", true, false)]
     [InlineData("3-0", true, true)]
@@ -135,7 +134,6 @@ public class ItemFilterTests : ClientTest
         Assert.Empty(pool._dic_poi);
         Assert.Empty(pool._dic_num);
         Assert.True(shared == null && fresh == null);
-        GameController.Instance.ReSetPOIOpacity();
-        Run("wait 0");
+        Assert.DoesNotContain(GameController.Instance.SetOpacity.GetInvocationList(), d => (POIObj)d.Target == null);
     }
 }

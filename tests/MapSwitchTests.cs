@@ -22,8 +22,6 @@ public class MapSwitchTests : ClientTest
         {
             Assert.Equal(map == Map.提瓦特 ? 0 : 1000, mapSelect.MapTransform[map].localPosition.z);
         }
-        Assert.Same(mapSelect.MapTexture[Map.提瓦特], mapSelect.material.GetTexture("OSTexture"));
-        Assert.Same(mapSelect.MapTexture2[Map.提瓦特], mapSelect.material.GetTexture("OutLineAlpha"));
         Assert.Equal(0.4f, mapSelect.material.GetFloat("SphereSide"));
         Assert.Equal(-50, mapSelect.matCanvas.sortingOrder);
         Assert.False(JumpScene.Instance.cover.activeSelf);

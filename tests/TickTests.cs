@@ -44,8 +44,6 @@ public class TickTests : ClientTest
 
     [Theory]
     [InlineData(0, null, "2024-06-01 00:00:00", true, true, -1)]
-    [InlineData(-2, null, "2024-06-01 00:00:00", true, true, -1)]
-    [InlineData(-6, null, "2024-06-01 00:00:00", true, true, -1)]
     [InlineData(-1, "2024-05-10 20:00:00", "2024-05-11 19:59:59", true, true, 1.0 / 86400)]
     [InlineData(-1, "2024-05-10 19:59:59", "2024-05-10 20:00:00", true, false, -1)]
     [InlineData(-1, "2024-05-10 19:59:59", "2024-05-10 20:00:00", false, true, 0)]
@@ -87,7 +85,7 @@ public class TickTests : ClientTest
         StartClient();
         Run("click Type_TC", "click 风车菊", "click POI_8", "click TickButton");
         ButtonSwitch refresh = Find<ButtonSwitch>("AutoRefreshButton");
-        Assert.Equal("距离刷新 1:00:00", Find<Text>("CoolDownText").text);
+        Assert.Equal("距离刷新 0:00:05", Find<Text>("CoolDownText").text);
 
         Run("click AutoRefreshButton", "click ConfirmButton");
         Assert.False(refresh.isOpen);

@@ -100,15 +100,11 @@ public class VersionTests : ClientTest
     public void ClickWhileDownloadingClosesTheList()
     {
         StartClient();
-        Dropdown dropdown = Find<Dropdown>("VersionDropdown");
-        Run("click VersionDropdown");
-        Assert.True(dropdown.expanded);
+        Assert.DoesNotContain("closed", Output("click VersionDropdown"));
         Assert.Null(Host.Find("TipsText"));
 
         cvAutoTrack.Instance.downLoad.isDownloading = true;
-        Run("click VersionDropdown");
-
-        Assert.False(dropdown.expanded);
+        Assert.Contains("[dropdown] VersionDropdown: closed", Output("click VersionDropdown"));
         Assert.Equal("自动追踪模块正在下载中，请稍候", Find<Text>("TipsText").text);
     }
 }

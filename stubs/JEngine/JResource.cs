@@ -10,7 +10,6 @@ namespace JEngine.Core
         public enum MatchMode
         {
             AutoMatch,
-            Prefab,
         }
 
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();

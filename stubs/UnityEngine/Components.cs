@@ -55,11 +55,6 @@ namespace UnityEngine
             textures[name] = value;
         }
 
-        public Texture2D GetTexture(string name)
-        {
-            return textures.TryGetValue(name, out Texture2D t) ? t : null;
-        }
-
         public void SetFloat(string name, float value)
         {
             floats[name] = value;

@@ -29,11 +29,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return o != null;
-        }
-
         public override bool Equals(object o)
         {
             return ReferenceEquals(this, o);
@@ -279,7 +274,7 @@ namespace UnityEngine
     public class Coroutine
     {
         internal MonoBehaviour owner;
-        internal readonly Stack<System.Collections.IEnumerator> stack = new Stack<System.Collections.IEnumerator>();
+        internal System.Collections.IEnumerator routine;
         internal object wait;
     }
 
@@ -305,16 +300,6 @@ namespace UnityEngine
         public Transform root
         {
             get { return ReferenceEquals(_parent, null) ? this : _parent.root; }
-        }
-
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         public void SetParent(Transform p)

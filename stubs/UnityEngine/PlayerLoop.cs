@@ -19,7 +19,6 @@ namespace UnityEngine
         static readonly List<Coroutine> routines = new List<Coroutine>();
         static readonly List<(MonoBehaviour target, string method, float due)> invocations = new List<(MonoBehaviour, string, float)>();
         public static readonly List<Exception> errors = new List<Exception>();
-        public static int frameCount;
 
         /// <summary>True while a Start, coroutine, Invoke timer, tween or scene load is still to run.</summary>
         public static bool Busy
@@ -39,7 +38,6 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
-            frameCount++;
             Time.time += Time.deltaTime;
             foreach (MonoBehaviour mb in starting.ToList().Where(mb => !mb.destroyed && mb.gameObject.activeInHierarchy))
             {
@@ -161,8 +159,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine coroutine = new Coroutine { owner = owner };
-            coroutine.stack.Push(routine);
+            Coroutine coroutine = new Coroutine { owner = owner, routine = routine };
             if (!Step(coroutine))
             {
                 routines.Add(coroutine);
@@ -173,36 +170,20 @@ namespace UnityEngine
         /// <summary>Runs a coroutine to its next yield; true when it has ended.</summary>
         static bool Step(Coroutine routine)
         {
-            while (true)
+            try
             {
-                IEnumerator top = routine.stack.Peek();
-                bool moved;
-                try
+                if (!routine.routine.MoveNext())
                 {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Report(e);
                     return true;
                 }
-                if (!moved)
-                {
-                    routine.stack.Pop();
-                    if (routine.stack.Count == 0)
-                    {
-                        return true;
-                    }
-                    continue;
-                }
-                if (top.Current is IEnumerator nested)
-                {
-                    routine.stack.Push(nested);
-                    continue;
-                }
-                routine.wait = top.Current;
-                return false;
             }
+            catch (Exception e)
+            {
+                Report(e);
+                return true;
+            }
+            routine.wait = routine.routine.Current;
+            return false;
         }
 
         static Action Message(MonoBehaviour mb, string name)

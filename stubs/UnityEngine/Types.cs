@@ -192,22 +192,21 @@ namespace UnityEngine
         Escape,
         KeypadEnter,
         Space,
-        F1,
     }
 
     public static class Input
     {
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
-        static readonly HashSet<int> buttons = new HashSet<int>();
 
         public static bool GetKeyDown(KeyCode key)
         {
             return keys.Contains(key);
         }
 
+        /// <summary>The host presses no mouse buttons: its clicks reach the click handlers.</summary>
         public static bool GetMouseButtonDown(int button)
         {
-            return buttons.Contains(button);
+            return false;
         }
 
         /// <summary>The host presses a key: GetKeyDown is true until the end of the next frame.</summary>
@@ -216,15 +215,9 @@ namespace UnityEngine
             keys.Add(key);
         }
 
-        public static void PressMouseButton(int button)
-        {
-            buttons.Add(button);
-        }
-
         internal static void Clear()
         {
             keys.Clear();
-            buttons.Clear();
         }
     }
 }

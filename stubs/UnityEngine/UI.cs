@@ -10,7 +10,6 @@ namespace UnityEngine.UI
     public class Text : Behaviour
     {
         string _text = "";
-        public Color color = Color.white;
 
         public string text
         {
@@ -24,12 +23,6 @@ namespace UnityEngine.UI
                 }
             }
         }
-    }
-
-    public class Image : Behaviour
-    {
-        public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class Button : Behaviour
