@@ -55,7 +55,6 @@ namespace UnityEngine.UI
         public Text captionText;
         public bool interactable = true;
         public UnityEvent<int> onValueChanged = new UnityEvent<int>();
-        public bool expanded;
         int _value;
 
         public int value
@@ -91,14 +90,12 @@ namespace UnityEngine.UI
         {
             if (interactable)
             {
-                expanded = true;
                 Console.WriteLine("[dropdown] " + name + ": opened");
             }
         }
 
         public void OnCancel(BaseEventData eventData)
         {
-            expanded = false;
             Console.WriteLine("[dropdown] " + name + ": closed");
         }
     }
