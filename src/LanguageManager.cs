@@ -17,6 +17,7 @@ public class LanguageManager : MonoBehaviour
     public Dropdown dropdown;
     public Dictionary<string, string> translation = new Dictionary<string, string>();
     public Action ReSetLanguage;
+    public string url = "http://download.api.trackmaps.example/Language/";
 
     void Awake()
     {
@@ -30,7 +31,7 @@ public class LanguageManager : MonoBehaviour
     /// </summary>
     public void LoadLanguages(Action callback)
     {
-        MyUnityWebRequest.Instance.Get("http://download.api.trackmaps.example/Language/list.json", res =>
+        MyUnityWebRequest.Instance.Get(url + "list.json", res =>
         {
             if (res.result != UnityWebRequest.Result.Success)
             {
@@ -64,7 +65,7 @@ public class LanguageManager : MonoBehaviour
     /// </summary>
     public void SwitchLanguage(Language language, Action callback)
     {
-        MyUnityWebRequest.Instance.Get("http://download.api.trackmaps.example/Language/" + language.langCode + ".json", res =>
+        MyUnityWebRequest.Instance.Get(url + language.langCode + ".json", res =>
         {
             translation = res.result == UnityWebRequest.Result.Success
                 ? JsonConvert.DeserializeObject<Dictionary<string, string>>(res.downloadHandler.text)
