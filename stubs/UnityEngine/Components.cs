@@ -47,12 +47,11 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, Texture2D> textures = new Dictionary<string, Texture2D>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
+        /// <summary>Only the renderer reads textures, and nothing is drawn here.</summary>
         public void SetTexture(string name, Texture2D value)
         {
-            textures[name] = value;
         }
 
         public void SetFloat(string name, float value)
