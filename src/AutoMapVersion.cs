@@ -49,6 +49,18 @@ public class AutoMapVersion : MonoBehaviour, IPointerClickHandler
         cvAutoTrack.Instance.initComplete += Start;
         LanguageManager.Ins.ReSetLanguage += Start;
     }
+
+    private void OnDestroy()
+    {
+        if (cvAutoTrack.Instance != null)
+        {
+            cvAutoTrack.Instance.initComplete -= Start;
+        }
+        if (LanguageManager.Ins != null)
+        {
+            LanguageManager.Ins.ReSetLanguage -= Start;
+        }
+    }
     
     /// <summary>
     /// 手动检查更新（会不断弹出忽略版本和新版本的提示）

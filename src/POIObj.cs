@@ -954,6 +954,7 @@ public class POIObj : MonoBehaviour
         if (GameController.Instance!=null)
         {
             GameController.Instance.SetOpacity -= SetAlphaImmediate; //移除委托事件
+            GameController.Instance.delegate_poivisible -= POIVisible; //移除委托事件
         }
     }
 }
