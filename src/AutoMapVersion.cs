@@ -76,11 +76,11 @@ public class AutoMapVersion : MonoBehaviour, IPointerClickHandler
                 tips.SetSort(10000);
             }, res =>
             {
-                string versoin = Utils.GetValueByKey<string>(
+                string version = Utils.GetValueByKey<string>(
                     JObject.Parse(res), "version");
                 GameObject go = Instantiate(JResource.LoadRes<GameObject>("Tips.prefab"));
                 TipsController tips = go.GetComponent<TipsController>();
-                tips.SetText(CommonTools.SetTranslation("最新版本为{0},建议更新",versoin));
+                tips.SetText(CommonTools.SetTranslation("最新版本为{0},建议更新",version));
                 tips.SetSort(10000);
             });
         // Refreshes the list right away without waiting for the update check callbacks.
@@ -226,9 +226,9 @@ public class AutoMapVersion : MonoBehaviour, IPointerClickHandler
                 foreach (var item in json)
                 {
                     //添加历史中含有的版本文件
-                    stringlist.Add(Utils.GetValueByKey<string>((JObject) item,"version"));
-                    dropdown.options.Add(new Dropdown.OptionData(Utils.GetValueByKey<string>((JObject) item,"version")));
-                    versionList.Add(Utils.GetValueByKey<string>((JObject) item,"version"));
+                    stringlist.Add(Utils.GetValueByKey<string>(item,"version"));
+                    dropdown.options.Add(new Dropdown.OptionData(Utils.GetValueByKey<string>(item,"version")));
+                    versionList.Add(Utils.GetValueByKey<string>(item,"version"));
                     // Compares the option text before any downloaded mark is added, so it matches
                     // the plain version string.
                     if (dropdown.options.Last().text == cvAutoTrack.Instance.localVersion)
@@ -236,7 +236,7 @@ public class AutoMapVersion : MonoBehaviour, IPointerClickHandler
                         // Selects without firing the change event, so rebuilding the list does not
                         // trigger a version switch.
                         dropdown.SetValueWithoutNotify(dropdown.options.Count-1);
-                        dropdown.captionText.text = Utils.GetValueByKey<string>((JObject) item,"version");
+                        dropdown.captionText.text = Utils.GetValueByKey<string>(item,"version");
                     }
                 }
                 string path = Path.Combine(Application.persistentDataPath, "DLL");
