@@ -130,7 +130,7 @@ public class DoubleTipsController : MonoBehaviour
 			// Keeps camera input blocked while open. Any exception here is ignored.
 			if (Camera.main.GetComponent<cameraController>().canDo == this.isOpen)
 			{
-				Camera.main.GetComponent<cameraController>().SetCanDo1(!this.isOpen);
+				Camera.main.GetComponent<cameraController>().SetCanDo(!this.isOpen);
 			}
 		}
 		catch

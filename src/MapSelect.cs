@@ -66,7 +66,7 @@ public class MapSelect : SerializedMonoBehaviour
             // The overlay canvas is lifted above the maps for the duration of the transition and
             // dropped back to -50 once the second tween completes.
             matCanvas.sortingOrder = 98;
-            Camera.main.GetComponent<cameraController>().ChangeFOVAndPositionbyIndex(2048, AreaTransform[itemAreaController.area].position, 0.4f, 0.4f);
+            Camera.main.GetComponent<cameraController>().ChangeFOVAndPosition(2048, AreaTransform[itemAreaController.area].position, 0.4f, 0.4f);
             // The sphere shrinks to -0.01 over SphereSide seconds; everything inside the callback
             // runs only after the current map is fully covered.
             material.DOFloat(-0.01f, "SphereSide", SphereSide).SetEase(Ease.InOutQuad).onComplete = () =>
@@ -181,7 +181,7 @@ public class MapSelect : SerializedMonoBehaviour
                 BXSwitch.Instance.ReMapClick();
                 TypeChoose.Instance.ReMapClicked();
             }
-            Camera.main.GetComponent<cameraController>().ChangeFOVAndPositionbyIndex(2048, AreaTransform[itemAreaController.area].position, 0.6f, 0.6f);
+            Camera.main.GetComponent<cameraController>().ChangeFOVAndPosition(2048, AreaTransform[itemAreaController.area].position, 0.6f, 0.6f);
             // Closes after 0.6 seconds, matching the camera move duration above.
             JumpScene.Instance.Invoke("Close", 0.6f);
         }

@@ -23,7 +23,7 @@ public class PopTipsManager : MonoBehaviour
     {
         if (PopupList.Count == 0)
         {
-            Camera.main.GetComponent<cameraController>().SetCanDo1(true);
+            Camera.main.GetComponent<cameraController>().SetCanDo(true);
         }
     }
 }

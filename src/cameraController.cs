@@ -8,7 +8,7 @@ public class cameraController : MonoBehaviour
     /// </summary>
     public bool canDo = true;
 
-    public void SetCanDo1(bool b)
+    public void SetCanDo(bool b)
     {
         canDo = b;
     }
@@ -16,7 +16,7 @@ public class cameraController : MonoBehaviour
     /// <summary>
     /// Tweens the camera's size and its x, y to the given ones.
     /// </summary>
-    public void ChangeFOVAndPositionbyIndex(float size, Vector3 position, float sizeTime, float moveTime)
+    public void ChangeFOVAndPosition(float size, Vector3 position, float sizeTime, float moveTime)
     {
         Camera cam = GetComponent<Camera>();
         DOTween.To(() => cam.orthographicSize, s => cam.orthographicSize = s, size, sizeTime);
