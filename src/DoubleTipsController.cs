@@ -11,11 +11,11 @@ public class DoubleTipsController : MonoBehaviour
 		DoubleTipsController component = UnityEngine.Object.Instantiate<GameObject>(JEngine.Core.JResource.LoadRes<GameObject>("DoubleTips.prefab", JEngine.Core.JResource.MatchMode.AutoMatch)).GetComponent<DoubleTipsController>();
 		component.SetText(CommonTools.SetTranslation(text));
 		component.SetSort(10000);
-		if (!(confirmText == null))
+		if (confirmText != null)
 		{
 			component.SetComfirmText(confirmText);
 		}
-		if (!(cancelText == null))
+		if (cancelText != null)
 		{
 			component.SetCancelText(cancelText);
 		}
