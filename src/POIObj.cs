@@ -563,9 +563,9 @@ public class POIObj : MonoBehaviour
                     DateTime nowDateTime = Convert.ToDateTime(PlayerPref.GetString("CurrentTime")).ToUniversalTime()
                         .AddHours(4);
                     DateTime nextReft = targetDateTime.AddDays(1);
-                    TimeSpan timeSpan2 = nowDateTime.Date - targetDateTime.Date;
+                    TimeSpan dateDiff = nowDateTime.Date - targetDateTime.Date;
 
-                    var passDays = timeSpan2.Duration();
+                    var passDays = dateDiff.Duration();
                     needChange = passDays.TotalDays > 0;
                     if (needChange == false || !PlayerPref.GetBool("AutoRefresh", true))
                     {
@@ -585,9 +585,9 @@ public class POIObj : MonoBehaviour
                     DateTime nowDateTime = Convert.ToDateTime(PlayerPref.GetString("CurrentTime")).ToUniversalTime()
                         .AddHours(8);
                     DateTime nextReft = targetDateTime.AddDays(1);
-                    TimeSpan timeSpan2 = nowDateTime.Date - targetDateTime.Date;
+                    TimeSpan dateDiff = nowDateTime.Date - targetDateTime.Date;
 
-                    TimeSpan passDays = timeSpan2.Duration();
+                    TimeSpan passDays = dateDiff.Duration();
                     needChange = passDays.TotalDays > 0;
                     if (needChange == false || !PlayerPref.GetBool("AutoRefresh", true))
                     {
@@ -605,11 +605,11 @@ public class POIObj : MonoBehaviour
                     DateTime nowDateTime = Convert.ToDateTime(PlayerPref.GetString("CurrentTime")).ToUniversalTime()
                         .AddHours(8);
                     DateTime nextReft = targetDateTime.AddDays(2);
-                    TimeSpan timeSpan2 = nowDateTime.Date - targetDateTime.Date;
+                    TimeSpan dateDiff = nowDateTime.Date - targetDateTime.Date;
 
                     // Duration() takes the absolute value, so a stored time in the future also
                     // counts as elapsed days.
-                    TimeSpan passDays = timeSpan2.Duration();
+                    TimeSpan passDays = dateDiff.Duration();
                     // Two-day reset: clears once more than one boundary day has passed. The
                     // remaining time is divided by 48 h.
                     needChange = passDays.TotalDays > 1;
@@ -629,9 +629,9 @@ public class POIObj : MonoBehaviour
                     DateTime nowDateTime = Convert.ToDateTime(PlayerPref.GetString("CurrentTime")).ToUniversalTime()
                         .AddHours(8);
                     DateTime nextReft = targetDateTime.AddDays(3);
-                    TimeSpan timeSpan2 = nowDateTime.Date - targetDateTime.Date;
+                    TimeSpan dateDiff = nowDateTime.Date - targetDateTime.Date;
 
-                    TimeSpan passDays = timeSpan2.Duration();
+                    TimeSpan passDays = dateDiff.Duration();
                     // Three-day reset: needs more than two days passed, and the remaining time is
                     // divided by 72 h.
                     needChange = passDays.TotalDays > 2;
